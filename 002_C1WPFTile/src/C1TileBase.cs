@@ -62,6 +62,11 @@ namespace C1.WPF.Tile
         internal int _clickCount;
 
         /// <summary>
+        /// Timer ticks that C1TileService still lets the tile rest after an animation.
+        /// </summary>
+        internal int _ticks;
+
+        /// <summary>
         /// Identifies the <see cref="P:System.Windows.Controls.Primitives.ButtonBase.Command"/> dependency property.
         /// </summary>
         /// <returns>
