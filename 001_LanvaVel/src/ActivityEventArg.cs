@@ -6,9 +6,9 @@ using System;
 internal class ActivityEventArg : EventArgs
 {
     #region Properties
-    internal ActivityInfo Activity { get => activity; set => activity = value; }
+    internal C1.Tools.LanvaVel.Containers.Activity Activity { get => activity; set => activity = value; }
     #endregion
     #region Fields
-    ActivityInfo activity;
+    C1.Tools.LanvaVel.Containers.Activity activity;
     #endregion
 }

@@ -170,7 +170,7 @@ internal class InstallerHelper
         {
             Display = Application.Current.Resources[ResourceStringTable.LookupString(17694)].ToString(),
             Level = 1,
-            IsChecked = Status.InstallationState == ProductInstallationState.NotInstalled || (Status.IsSamplesInstalled),
+            IsChecked = Status.InstallationState == InstallationStates.IsNotInstalled || (Status.IsSamplesInstalled),
             IsExpanded = false,
             IsSelected = false,
             Tag = ResourceStringTable.LookupString(17802)
@@ -201,7 +201,7 @@ internal class InstallerHelper
         };
 
         // Only install activities become transactions, and each one is reported as successful.
-        var Transactions = activities?.Where(activity => activity?.Type == Activtytype.Install)
+        var Transactions = activities?.Where(activity => activity?.Type == (int)ActivityType.Install)
                                       .Select(activity => new S1Transaction()
                                                           {
                                                               Action = ResourceStringTable.LookupString(11595),

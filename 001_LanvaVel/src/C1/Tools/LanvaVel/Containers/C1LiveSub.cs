@@ -24,6 +24,7 @@ namespace C1.Tools.LanvaVel.Containers
         #region Private Fields
         private string _controlPanelEntry;
         private string _publishingYearSerial;
+        private string _installedDirectory;
         private bool _isInstalled;
         private string _availableUpdate;
         private string _availableLicenseUpdate;
@@ -753,6 +754,7 @@ namespace C1.Tools.LanvaVel.Containers
                                         String dll = Path.Combine(subDir, item.Substring(1));
                                         if (File.Exists(dll))
                                         {
+                                            _installedDirectory = lookUpPath;
                                             SetInstallationStatus(dll);
                                             // This break leaves only the subdirectory loop. Later
                                             // lookup files are still checked and may overwrite
@@ -766,6 +768,7 @@ namespace C1.Tools.LanvaVel.Containers
                                     string fileVersion = Path.Combine(lookUpPath, item);
                                     if (File.Exists(fileVersion))
                                     {
+                                        _installedDirectory = lookUpPath;
                                         SetInstallationStatus(fileVersion);
                                         // A direct file match ends the whole search at once.
                                         // Earlier path combinations therefore take priority over
@@ -864,8 +867,8 @@ namespace C1.Tools.LanvaVel.Containers
             // The update runs on a background task, so this method returns immediately. Completion
             // is reported through OperationCompleted, on the thread that raises it.
             Task.Factory.StartNew(() => _activeC1Version.Update(progresseventHandler, progressTextChangedEventHandler, downloadFolder,
-                BackedUpDirectories, null, UnGacDlls, RemovableRegistries, LookUpFiles, LookUpDirectoryMains, LookUpDirectorySubs,
-                _publishingYearSerial));
+                BackedUpDirectories, UnGacDlls, RemovableRegistries,
+                _installedDirectory));
         }
         /// <summary>
         /// Cancels the current operation of download.

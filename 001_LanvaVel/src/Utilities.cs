@@ -1,0 +1,12 @@
+using System;
+
+/// <summary>
+/// Folders of the program.
+/// </summary>
+internal class Utilities
+{
+    internal static string GetLocalDataFolder()
+    {
+        throw new NotImplementedException();
+    }
+}
