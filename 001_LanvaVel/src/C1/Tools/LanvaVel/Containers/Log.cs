@@ -25,6 +25,19 @@ namespace C1.Tools.LanvaVel.Containers
         /// </summary>
         public List<Log> SubLogs { get => _subLogs; set => _subLogs = value; }
         #endregion
+        #region Methods
+        /// <summary>
+        /// Ends the step with its result and error, and the time it took.
+        /// </summary>
+        internal void Complete(bool result, string error)
+        {
+            EndTime = DateTime.Now;
+            Result = result;
+            Error = error;
+            TimeSpan elapsed = EndTime - StartTime;
+            TotalTime = string.Format("{0:00}:{1:00}.{2:000}", elapsed.Minutes, elapsed.Seconds, elapsed.Milliseconds);
+        }
+        #endregion
         #region Fields
         string _logText;
         DateTime _startTime;
