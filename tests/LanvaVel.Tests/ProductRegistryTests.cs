@@ -6,7 +6,6 @@ using Xunit;
 
 namespace LanvaVel.Tests
 {
-    [Collection("Registry")]
     public class ProductRegistryTests : IDisposable
     {
         readonly string _folder = Path.Combine(Path.GetTempPath(), "LanvaVelTests", Guid.NewGuid().ToString());

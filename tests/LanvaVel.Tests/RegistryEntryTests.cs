@@ -6,7 +6,6 @@ using Xunit;
 
 namespace LanvaVel.Tests
 {
-    [Collection("Registry")]
     public class RegistryEntryTests : IDisposable
     {
         const string TestKey = @"Software\LanvaVel.Tests";
