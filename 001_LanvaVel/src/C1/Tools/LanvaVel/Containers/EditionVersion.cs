@@ -12,7 +12,7 @@ namespace C1.Tools.LanvaVel.Containers
     /// <summary>
     /// One version of an edition and its install, repair or removal. PerformAction runs the steps
     /// in the order C1LiveVersion.Update does, on a background task, and ends with exactly one
-    /// OperationCompleted.
+    /// OperationCompleted, raised on that task as C1LiveVersion raises its own.
     /// </summary>
     public class EditionVersion
     {
@@ -108,51 +108,39 @@ namespace C1.Tools.LanvaVel.Containers
 
         /// <summary>
         /// Download, remove old backups, back up, unregister, create the folders, extract,
-        /// register, notify, clean up. A failing step throws and triggers the revert.
+        /// register, notify, clean up. A failing step throws and triggers the revert; a failed or
+        /// stopped download ends the action before anything on the machine has changed.
         /// </summary>
         void Install(string downloadPath, List<BackUpDirectory> backUpDirectories, MsiInstallArgs msiInstallArgs, List<string> tags, ActivityType activityType)
         {
+            OperationArg result;
             try
             {
-                _log = new Log() { LogText = "Download", StartTime = DateTime.Now };
-                StartStep("Downloading", Directories.Count);
-                foreach (InstallationDirectory directory in Directories)
+                if (!Download(downloadPath, tags))
                 {
-                    NextItem();
-                    directory.DownloadCompleted += Directory_DownloadCompleted;
-                    directory.LogGenerated += Directory_LogGenerated;
-                    directory.DownloadFiles(_uiUpdateDownloadPercentage, downloadPath, tags);
-                    directory.DownloadCompleted -= Directory_DownloadCompleted;
-                    directory.LogGenerated -= Directory_LogGenerated;
-                    if (_downloadFailed)
-                    {
-                        // A failed or stopped download ends the action before anything on the
-                        // machine has changed.
-                        LogGenerate(_log);
-                        SetMessageStatus(string.Empty);
-                        OperationCompleted?.Invoke(this, new OperationArg() { Succeeded = _downloadCancelled, Aborted = _downloadCancelled, LogEntry = _mainLog });
-                        return;
-                    }
+                    SetMessageStatus(string.Empty);
+                    result = new OperationArg() { Succeeded = _downloadCancelled, Aborted = _downloadCancelled, LogEntry = _mainLog };
                 }
-                LogGenerate(_log);
-                DownloadCompleted?.Invoke(this, EventArgs.Empty);
-
-                RunStep("Remove old backups", "Removing old backups", backUpDirectories, item => DirectoryManager.RemoveBackUp(item, false));
-                RunStep("Back up", "Backing up", backUpDirectories, item => DirectoryManager.BackUpDirectory(item, false));
-                Unregister(msiInstallArgs, false);
-                RunStep("Create the folders", "Creating the folders", Directories, item => item.CreateDirectory());
-                RunStep("Extract", "Extracting", Directories, item =>
+                else
                 {
-                    item.LogGenerated += Directory_LogGenerated;
-                    try { return item.ExtractAssemblies(_uiUpdateDownloadPercentage, downloadPath, tags); }
-                    finally { item.LogGenerated -= Directory_LogGenerated; }
-                });
-                Register();
-                RunStep("Notify the shell", "Notifying the shell", Directories, item => { item.NotifyAssemblyChange(); return true; });
-                RunStep("Remove the backups", "Removing the backups", backUpDirectories, item => { DirectoryManager.RemoveBackUp(item, false); return true; });
-                DeleteDownloadFolder(downloadPath);
-                SetMessageStatus(string.Empty);
-                OperationCompleted?.Invoke(this, new OperationArg() { Succeeded = true, LogEntry = _mainLog, CurrentActivity = NewActivity(activityType, tags) });
+                    DownloadCompleted?.Invoke(this, EventArgs.Empty);
+                    RunStep("Remove old backups", "Removing old backups", backUpDirectories, item => DirectoryManager.RemoveBackUp(item, false));
+                    RunStep("Back up", "Backing up", backUpDirectories, item => DirectoryManager.BackUpDirectory(item, false));
+                    Unregister(msiInstallArgs, false);
+                    RunStep("Create the folders", "Creating the folders", Directories, item => item.CreateDirectory());
+                    RunStep("Extract", "Extracting", Directories, item =>
+                    {
+                        item.LogGenerated += Directory_LogGenerated;
+                        try { return item.ExtractAssemblies(_uiUpdateDownloadPercentage, downloadPath, tags); }
+                        finally { item.LogGenerated -= Directory_LogGenerated; }
+                    });
+                    Register();
+                    RunStep("Notify the shell", "Notifying the shell", Directories, item => { item.NotifyAssemblyChange(); return true; });
+                    RunStep("Remove the backups", "Removing the backups", backUpDirectories, item => { DirectoryManager.RemoveBackUp(item, false); return true; });
+                    DeleteDownloadFolder(downloadPath);
+                    SetMessageStatus(string.Empty);
+                    result = new OperationArg() { Succeeded = true, LogEntry = _mainLog, CurrentActivity = NewActivity(activityType, tags) };
+                }
             }
             catch (Exception ex)
             {
@@ -160,8 +148,31 @@ namespace C1.Tools.LanvaVel.Containers
                 try { Revert(backUpDirectories); } catch { }
                 SetMessageStatus(ex.Message);
                 DeleteDownloadFolder(downloadPath);
-                OperationCompleted?.Invoke(this, new OperationArg() { Succeeded = false, LogEntry = _mainLog });
+                result = new OperationArg() { Succeeded = false, LogEntry = _mainLog };
             }
+            OperationCompleted?.Invoke(this, result);
+        }
+
+        /// <summary>
+        /// Downloads each folder's files; false after a file that failed or was stopped.
+        /// </summary>
+        bool Download(string downloadPath, List<string> tags)
+        {
+            _log = new Log() { LogText = "Download", StartTime = DateTime.Now };
+            StartStep("Downloading", Directories.Count);
+            foreach (InstallationDirectory directory in Directories)
+            {
+                NextItem();
+                directory.DownloadCompleted += Directory_DownloadCompleted;
+                directory.LogGenerated += Directory_LogGenerated;
+                directory.DownloadFiles(_uiUpdateDownloadPercentage, downloadPath, tags);
+                directory.DownloadCompleted -= Directory_DownloadCompleted;
+                directory.LogGenerated -= Directory_LogGenerated;
+                if (_downloadFailed)
+                    break;
+            }
+            LogGenerate(_log);
+            return !_downloadFailed;
         }
 
         /// <summary>
@@ -169,6 +180,7 @@ namespace C1.Tools.LanvaVel.Containers
         /// </summary>
         void Remove(string downloadPath, MsiInstallArgs msiInstallArgs)
         {
+            OperationArg result;
             try
             {
                 Unregister(msiInstallArgs, true);
@@ -180,14 +192,15 @@ namespace C1.Tools.LanvaVel.Containers
                 RunStep("Notify the shell", "Notifying the shell", Directories, item => { item.NotifyAssemblyChange(); return true; });
                 DeleteDownloadFolder(downloadPath);
                 SetMessageStatus(string.Empty);
-                OperationCompleted?.Invoke(this, new OperationArg() { Succeeded = true, LogEntry = _mainLog, CurrentActivity = NewActivity(ActivityType.Uninstall, null) });
+                result = new OperationArg() { Succeeded = true, LogEntry = _mainLog, CurrentActivity = NewActivity(ActivityType.Uninstall, null) };
             }
             catch (Exception ex)
             {
                 SetMessageStatus(ex.Message);
                 DeleteDownloadFolder(downloadPath);
-                OperationCompleted?.Invoke(this, new OperationArg() { Succeeded = false, LogEntry = _mainLog });
+                result = new OperationArg() { Succeeded = false, LogEntry = _mainLog };
             }
+            OperationCompleted?.Invoke(this, result);
         }
 
         /// <summary>
