@@ -80,6 +80,14 @@ namespace C1.Tools.LanvaVel.UserControls
         }
 
         /// <summary>
+        /// Fires PositiveButtonClicked; with no action set the click has no effect.
+        /// </summary>
+        private void C1Button_Click(object sender, RoutedEventArgs e)
+        {
+            PositiveButtonClicked?.Invoke();
+        }
+
+        /// <summary>
         /// Forwards the button's routed event args but with this dialog as sender, so handlers see
         /// the dialog rather than the inner button. With no subscribers the click has no effect.
         /// </summary>
