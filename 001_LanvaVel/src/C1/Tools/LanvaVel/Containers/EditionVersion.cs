@@ -130,9 +130,9 @@ namespace C1.Tools.LanvaVel.Containers
                     RunStep("Create the folders", "Creating the folders", Directories, item => item.CreateDirectory());
                     RunStep("Extract", "Extracting", Directories, item =>
                     {
-                        item.LogGenerated += Directory_LogGenerated;
+                        item.LogGenerated += Step_LogGenerated;
                         try { return item.ExtractAssemblies(_uiUpdateDownloadPercentage, downloadPath, tags); }
-                        finally { item.LogGenerated -= Directory_LogGenerated; }
+                        finally { item.LogGenerated -= Step_LogGenerated; }
                     });
                     Register();
                     RunStep("Notify the shell", "Notifying the shell", Directories, item => { item.NotifyAssemblyChange(); return true; });
@@ -164,10 +164,10 @@ namespace C1.Tools.LanvaVel.Containers
             {
                 NextItem();
                 directory.DownloadCompleted += Directory_DownloadCompleted;
-                directory.LogGenerated += Directory_LogGenerated;
+                directory.LogGenerated += Step_LogGenerated;
                 directory.DownloadFiles(_uiUpdateDownloadPercentage, downloadPath, tags);
                 directory.DownloadCompleted -= Directory_DownloadCompleted;
-                directory.LogGenerated -= Directory_LogGenerated;
+                directory.LogGenerated -= Step_LogGenerated;
                 if (_downloadFailed)
                     break;
             }
@@ -414,8 +414,6 @@ namespace C1.Tools.LanvaVel.Containers
             _downloadFailed |= downloadedData.IsFailed || downloadedData.Cancelled;
             _downloadCancelled |= downloadedData.Cancelled;
         }
-
-        void Directory_LogGenerated(object sender, EventArgs e) => Step_LogGenerated(sender, e);
 
         /// <summary>
         /// Adds a step's own log entries, which arrive as LogArg, to the log of the step.
