@@ -211,6 +211,7 @@ namespace C1.Tools.LanvaVel.Views
             if (pendingEditions.Count == 0)
                 return;
             Edition edition = pendingEditions.Dequeue();
+            edition.OperationCompleted -= Edition_OperationCompleted;
             edition.OperationCompleted += Edition_OperationCompleted;
             try
             {
