@@ -315,9 +315,9 @@ internal class ProductRegistry
 
     /// <summary>
     /// Writes the control-panel entry of a program: its uninstall command starts the program with
-    /// the uninstall argument.
+    /// the given arguments, the uninstall argument unless others are given.
     /// </summary>
-    internal static void MakeControlPanelEntry(string version, string displayName, string program, string icon)
+    internal static void MakeControlPanelEntry(string version, string displayName, string program, string icon, string arguments = UninstallArgument)
     {
         try
         {
@@ -327,7 +327,7 @@ internal class ProductRegistry
                 entry.SetValue("DisplayVersion", version ?? string.Empty);
                 entry.SetValue("DisplayIcon", icon ?? string.Empty);
                 entry.SetValue("InstallLocation", Path.GetDirectoryName(program));
-                entry.SetValue("UninstallString", "\"" + program + "\" " + UninstallArgument);
+                entry.SetValue("UninstallString", ("\"" + program + "\" " + arguments).TrimEnd());
                 entry.SetValue("Publisher", "LanvaVel");
                 entry.SetValue("NoModify", 1, RegistryValueKind.DWord);
                 entry.SetValue("NoRepair", 1, RegistryValueKind.DWord);

@@ -125,7 +125,9 @@ namespace LanvaVel.Tests
                     Assert.Equal((int)ActivityType.Install, result.CurrentActivity.Type);
                     Assert.True(File.Exists(Path.Combine(_root, "product", "bin", "a.dll")));
                     Assert.False(Directory.Exists(_downloads));
-                    Assert.Equal(InstallationStates.IsInstalled, ProductRegistry.GetInstalledVersion(entry, "1.2.3.4").InstallationState);
+                    EditionInstallationStatus installed = ProductRegistry.GetInstalledVersion(entry, "1.2.3.4");
+                    Assert.Equal(InstallationStates.IsInstalled, installed.InstallationState);
+                    Assert.DoesNotContain(ProductRegistry.UninstallArgument, installed.UninstallString);
 
                     version.PerformAction(arg => { }, message => { }, _downloads, null, null, true, null, null, null, null, false);
                     Assert.True(done.WaitOne(30000));

@@ -65,12 +65,12 @@ namespace LanvaVel.Tests
             string name = "LanvaVel test edition " + Guid.NewGuid();
             try
             {
-                ProductRegistry.MakeControlPanelEntry("2.0.1.0", name, Path.Combine(_folder, "LanvaVel.exe"), string.Empty);
+                ProductRegistry.MakeControlPanelEntry("2.0.1.0", name, Path.Combine(_folder, "LanvaVel.exe"), string.Empty, string.Empty);
 
                 EditionInstallationStatus current = ProductRegistry.GetInstalledVersion(name, "2.0.1.0");
                 Assert.Equal(InstallationStates.IsInstalled, current.InstallationState);
                 Assert.Equal(new Version(2, 0, 1, 0), current.InstalledVersion);
-                Assert.EndsWith(ProductRegistry.UninstallArgument, current.UninstallString);
+                Assert.Equal("\"" + Path.Combine(_folder, "LanvaVel.exe") + "\"", current.UninstallString);
                 Assert.Equal(InstallationStates.IsOlderVersionInstalled, ProductRegistry.GetInstalledVersion(name, "2.1.0.0").InstallationState);
 
                 string error;

@@ -265,7 +265,9 @@ namespace C1.Tools.LanvaVel.Containers
             }
             _log = new Log() { LogText = "Add the control-panel entry", StartTime = DateTime.Now };
             string program = (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).Location;
-            ProductRegistry.MakeControlPanelEntry(Version, ControlPanelEntry, program, program);
+            // An edition's entry starts the control panel, where the edition is removed; only the
+            // program's own entry passes the uninstall argument.
+            ProductRegistry.MakeControlPanelEntry(Version, ControlPanelEntry, program, program, string.Empty);
             LogGenerate(_log);
         }
 
