@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -46,14 +47,19 @@ namespace C1.Tools.LanvaVel
         }
 
         /// <summary>
-        /// Shows the uninstall's progress in a window of its own; closing it ends the program.
+        /// Shows the uninstall's progress in a window of its own; closing it ends the program. Until the
+        /// uninstall ends, the view is disabled and the window does not close.
         /// </summary>
         private void RunUninstall()
         {
             AppUpdaterControl progress = new AppUpdaterControl() { AppUpdateHeader = "Removing LanvaVel" };
             Window window = new Window() { Title = "LanvaVel", Content = progress, Width = 420, SizeToContent = SizeToContent.Height, WindowStartupLocation = WindowStartupLocation.CenterScreen };
             window.Resources.MergedDictionaries.Add(ThemeApplicator.OfficeTheme);
+            progress.IsEnabled = false;
             progress.HideInstall += (sender, args) => window.Close();
+            progress.AbortApp += (sender, args) => window.Close();
+            progress.ViewLog += (sender, args) => Process.Start(ProductRegistry.GetDataDirectory());
+            window.Closing += (sender, args) => args.Cancel = !progress.IsEnabled;
             window.Show();
             Task.Factory.StartNew(() =>
             {
@@ -74,6 +80,7 @@ namespace C1.Tools.LanvaVel
                 }
                 Dispatcher.Invoke(() =>
                 {
+                    progress.IsEnabled = true;
                     progress.AppDownloadCompleted = removed;
                     progress.AppUpdateErrored = !removed;
                     progress.AppUpdateProgressString = removed ? "LanvaVel has been removed." : error ?? string.Empty;
