@@ -1021,7 +1021,7 @@ internal class InstallerHelper
 
         // A missing mutex, or one already disposed, counts as acquired, so the check passes when
         // no other instance has created it.
-        try { mutex = Mutex.OpenExisting(ResourceStringTable.LookupString(12054), MutexRights.Synchronize); acquired = mutex.WaitOne(timeout, false); }
+        try { mutex = Mutex.OpenExisting(ResourceStringTable.LookupString(12054), MutexRights.Synchronize | MutexRights.Modify); acquired = mutex.WaitOne(timeout, false); }
         catch (WaitHandleCannotBeOpenedException) { /* mutex doesn't exist */ acquired = true; }
         catch (ObjectDisposedException) { acquired = true; }
         finally
