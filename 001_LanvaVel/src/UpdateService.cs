@@ -90,6 +90,7 @@ internal class UpdateService
     {
         using (TimeoutWebClient objWeb = new TimeoutWebClient())
         {
+            SetWebProxy(objWeb);
             // In the test environment, the resource URL always wins. Otherwise a non-empty
             // ProductJsonLink setting overrides the default resource URL.
             bool isTestEnv = (bool)Application.Current.Properties[ResourceStringTable.LookupString(21677)];
@@ -117,6 +118,7 @@ internal class UpdateService
     {
         using (TimeoutWebClient objWeb = new TimeoutWebClient())
         {
+            SetWebProxy(objWeb);
             progressMessageFormat = progressFormat;
             objWeb.DownloadProgressChanged += ObjWebOnDownloadProgressChanged;
             // File downloads report IsCached = false, while the catalogue download reports true.
