@@ -108,6 +108,24 @@ namespace LanvaVel.Tests
         }
 
         [Fact]
+        public void DepositedFile_DownloadsAgainAfterAStop()
+        {
+            using (LocalServer server = new LocalServer(new Dictionary<string, byte[]> { { "/core.zip", Zip("bin/a.dll", "a") } }))
+            {
+                DepositedFile file = new DepositedFile() { Url = server.BaseUrl + "core.zip", ExtractVal = "core.zip" };
+                List<DownloadedDataArg> completed = new List<DownloadedDataArg>();
+                file.DownloadCompleted += (sender, e) => completed.Add((DownloadedDataArg)e);
+
+                file.StopDownload();
+                file.DownloadFile(arg => { }, _downloads);
+
+                Assert.Equal(new[] { true, false }, completed.ConvertAll(arg => arg.Cancelled));
+                Assert.False(completed[1].IsFailed);
+                Assert.True(File.Exists(Path.Combine(_downloads, "core.zip")));
+            }
+        }
+
+        [Fact]
         public void EditionVersion_InstallsThenRemovesTheVersion()
         {
             string entry = "LanvaVel test edition " + Guid.NewGuid();

@@ -64,6 +64,8 @@ namespace C1.Tools.LanvaVel.Containers
                 return;
             _progressChangedAction = progressChangedAction;
             _tempFileDirectory = tempFileDirectory;
+            // A Stop of an earlier download does not cancel this one.
+            _isCancelled = false;
             StartDownload();
         }
 
@@ -110,8 +112,9 @@ namespace C1.Tools.LanvaVel.Containers
 
         private void Downloader_ProgressChanged(long totalBytes, long totalNumberOfBytes, object userData)
         {
-            // With Content-Length missing the total is -1, so the percent is negative, for example
-            // -102400 after 1024 bytes.
+            // With Content-Length missing the total is -1 and no percent is reported.
+            if (totalNumberOfBytes <= 0)
+                return;
             _progressChangedAction(new DownloadFileArg
             {
                 Percent = Convert.ToInt32((Convert.ToDouble(totalBytes)/Convert.ToDouble(totalNumberOfBytes))*100)
@@ -134,9 +137,8 @@ namespace C1.Tools.LanvaVel.Containers
             _logObj.EndTime = DateTime.Now;
             _logObj.Result = result;
             TimeSpan ts = _logObj.EndTime - _logObj.StartTime;
-            // Minutes field only; whole hours are dropped, so 1h02m05s shows as 02:05, and
-            // milliseconds can take three digits.
-            _logObj.TotalTime = $"{ts.Minutes:00}:{ts.Seconds:00}.{ts.Milliseconds:00}";
+            // Whole minutes, hours included, so 1h02m05s shows as 62:05.000.
+            _logObj.TotalTime = $"{(int)ts.TotalMinutes:00}:{ts.Seconds:00}.{ts.Milliseconds:000}";
             LogGenerated?.Invoke(this, new LogArg{Log = _logObj});
         }
         private Action<DownloadFileArg> _progressChangedAction;
