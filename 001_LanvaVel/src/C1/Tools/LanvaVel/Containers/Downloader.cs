@@ -26,9 +26,9 @@ namespace C1.Tools.LanvaVel.Containers
         /// <param name="data">Downloaded data</param>
         public void Download(string url, DownloadProgressHandler progressHandler, object userData, out byte[] data)
         {
-            // A new event per call, so an earlier Stop cannot cancel this download; a Stop made
-            // before this line is lost.
-            _downloadingTimerWaitHandle = new ManualResetEvent(false);
+            // Reset per call, so an earlier Stop cannot cancel this download; a Stop made before
+            // this line is lost.
+            _downloadingTimerWaitHandle.Reset();
             DownloadCancelled = false;
             WebRequest webRequest = null;
             WebResponse webResponse = null;
@@ -59,16 +59,16 @@ namespace C1.Tools.LanvaVel.Containers
                     };
                     webRequest.Proxy = proxy;
                 }
-                // Timeout applies only to synchronous calls; the async wait below is ended only by
-                // Stop or by the response.
+                // Timeout applies only to synchronous calls, so the async wait below also ends
+                // after it.
                 webRequest.Timeout = 30000;
                 if (webRequest is HttpWebRequest)
                 {
                     ( (HttpWebRequest) webRequest).UserAgent = "mozDev";
                 }
                 IAsyncResult asyncResult = webRequest.BeginGetResponse(null, null);
-                // Index 0 means Stop was called; 1 means the response arrived.
-                if (WaitHandle.WaitAny(new WaitHandle[] { _downloadingTimerWaitHandle, asyncResult.AsyncWaitHandle }) == 1)
+                // Index 0 means Stop was called; 1 means the response arrived; else the time ran out.
+                if (WaitHandle.WaitAny(new WaitHandle[] { _downloadingTimerWaitHandle, asyncResult.AsyncWaitHandle }, webRequest.Timeout) == 1)
                 {
                     webResponse = webRequest.EndGetResponse(asyncResult);
 
@@ -79,15 +79,16 @@ namespace C1.Tools.LanvaVel.Containers
                         sizeOfFile = -1;
 
                     stream = webResponse.GetResponseStream();
-                    // Like Timeout, ReadTimeout has no effect on BeginRead; only Stop ends a
-                    // stalled read.
+                    // Like Timeout, ReadTimeout has no effect on BeginRead, so each wait below
+                    // ends after it.
                     stream.ReadTimeout = 5 * 60 * 1000;
                     var readData = new byte[BufferSize];
                     while (true)
                     {
                         asyncResult = stream.BeginRead(readData, 0, readData.Length, null, null);
-                        // Stop ends the loop mid-transfer, and the partial data is thrown away.
-                        if (WaitHandle.WaitAny(new WaitHandle[] { _downloadingTimerWaitHandle, asyncResult.AsyncWaitHandle }) != 1)
+                        // Stop or a stalled read ends the loop mid-transfer, and the partial data is
+                        // thrown away.
+                        if (WaitHandle.WaitAny(new WaitHandle[] { _downloadingTimerWaitHandle, asyncResult.AsyncWaitHandle }, stream.ReadTimeout) != 1)
                         {
                             success = false;
                             break;
