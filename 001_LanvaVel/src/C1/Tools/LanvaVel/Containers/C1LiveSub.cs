@@ -860,8 +860,10 @@ namespace C1.Tools.LanvaVel.Containers
             _activeC1Version = UpdateableVersions.First(a => a.Version == updateVersion);
             _activeC1Version.IsAborted = false;
             _progressTextChangedEventHandler = progressTextChangedEventHandler;
-            // Handlers are attached on each call. Calling Update again on the same version adds
-            // them again, and completion is then reported more than once.
+            // Removing the handlers before adding them keeps a repeated Update of the same version
+            // from reporting completion more than once.
+            _activeC1Version.OperationCompleted -= _activeF1Version_OperationCompleted;
+            _activeC1Version.DownloadCompleted -= _activeF1Version_DownloadCompleted;
             _activeC1Version.OperationCompleted += _activeF1Version_OperationCompleted;
             _activeC1Version.DownloadCompleted += _activeF1Version_DownloadCompleted;
             // The update runs on a background task, so this method returns immediately. Completion

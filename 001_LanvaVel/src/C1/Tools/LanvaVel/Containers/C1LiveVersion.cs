@@ -89,8 +89,9 @@ namespace C1.Tools.LanvaVel.Containers
                     if (directory != null)
                     {
                         // A failed or cancelled download sets _downloadFailed through
-                        // Directory_DownloadCompleted, so the remaining directories are skipped
-                        // and Update returns without the revert or a completion event of its own.
+                        // Directory_DownloadCompleted, so the remaining directories, and after the
+                        // last one the installation, are skipped and Update returns without the
+                        // revert or a completion event of its own.
                         if (_downloadFailed || IsAborted) return;
                         directory.DownloadCompleted += Directory_DownloadCompleted;
                         directory.ExtractionCompleted += Directory_ExtractionCompleted;
@@ -99,6 +100,7 @@ namespace C1.Tools.LanvaVel.Containers
                         directory.DownloadFiles(action, downloadPath, null);
                     }
                 }
+                if (_downloadFailed || IsAborted) return;
                 LogGenerate(_log);
                 DownloadCompleted?.Invoke(this, EventArgs.Empty);
                 _totalCount = backUpDirectories == null ? 0 : backUpDirectories.Count;
@@ -151,6 +153,7 @@ namespace C1.Tools.LanvaVel.Containers
                     }
                 }
                 LogGenerate(_log);
+                DirectoryManager.Completed -= _utility_LogGenerated2;
                 // Unregistering is not checked for success; it only reports progress and logs.
                 _totalCount = gacDlls == null ? 0 : gacDlls.Count;
                 _pendingCount = 0;
@@ -214,6 +217,7 @@ namespace C1.Tools.LanvaVel.Containers
                     }
                 }
                 LogGenerate(_log);
+                DirectoryManager.Completed -= _utility_LogGenerated3;
                 // Extraction progress starts at 1 and is advanced by the directories'
                 // StateProgressed events, reusing the message kept in _regularMessageStr.
                 _pendingCount = 1;
@@ -352,6 +356,7 @@ namespace C1.Tools.LanvaVel.Containers
                 }
             }
             LogGenerate(_log);
+            DirectoryManager.Completed -= _utility_LogGenerated4;
             if (gacDlls?.Count > 0)
             {
                 _log = new Log() { LogText = ResourceStringTable.LookupString(10353), StartTime = DateTime.Now };
