@@ -26,8 +26,9 @@ namespace C1.Tools.LanvaVel.Containers
         public event EventHandler OperationCompleted;
 
         /// <summary>
-        /// Starts as the localized "not installed" text; it is replaced only when the registry
-        /// reports an installed or older version that matches an entry in Versions.
+        /// Starts as the localized "not installed" text; it is replaced when the registry reports
+        /// an installed or older version that matches an entry in Versions, and set back once an
+        /// action leaves nothing installed.
         /// </summary>
         private string installedVersion = Application.Current.Resources["_NotInstalled"].ToString();
 
@@ -436,9 +437,10 @@ namespace C1.Tools.LanvaVel.Containers
                     try
                     {
                         string findVs10InProgressFiles = @"C:\ProgramData\Microsoft\VisualStudio\Packages\VisualStudio.10.0.Start";
-                        // A marker file that is absent blocks installation. Each probe sits in its
-                        // own try so that an I/O error skips only that probe.
-                        if (!File.Exists(findVs10InProgressFiles))
+                        // A marker file that is present (a Visual Studio setup in progress) blocks
+                        // installation. Each probe sits in its own try so that an I/O error skips
+                        // only that probe.
+                        if (File.Exists(findVs10InProgressFiles))
                         {
                             this.IsInstallable = false;
                             this.ToolTipp = Application.Current.Resources["_VisualStudioIsInstallingToolTip"].ToString();
@@ -449,7 +451,7 @@ namespace C1.Tools.LanvaVel.Containers
                     try
                     {
                         string findVs11InProgressFiles = @"C:\ProgramData\Microsoft\VisualStudio\Packages\VisualStudio.11.0.Start";
-                        if (!File.Exists(findVs11InProgressFiles))
+                        if (File.Exists(findVs11InProgressFiles))
                         {
                             this.IsInstallable = false;
                             this.ToolTipp = Application.Current.Resources["_VisualStudioIsInstallingToolTip"].ToString();
@@ -460,7 +462,7 @@ namespace C1.Tools.LanvaVel.Containers
                     try
                     {
                         string findVs12InProgressFiles = @"C:\ProgramData\Microsoft\VisualStudio\Packages\VS.12.0.Start";
-                        if (!File.Exists(findVs12InProgressFiles))
+                        if (File.Exists(findVs12InProgressFiles))
                         {
                             this.IsInstallable = false;
                             this.ToolTipp = Application.Current.Resources["_VisualStudioIsInstallingToolTip"].ToString();
@@ -657,6 +659,8 @@ namespace C1.Tools.LanvaVel.Containers
 
                 }
             }
+            else
+                InstalledVersion = Application.Current.Resources["_NotInstalled"].ToString();
             this.IsChecked = this.InstallationStatus.InstallationState == InstallationStates.IsInstalled ||
                 this.InstallationStatus.InstallationState == InstallationStates.IsOlderVersionInstalled;
             // Raised last, so subscribers see the already refreshed status, checkbox state and
