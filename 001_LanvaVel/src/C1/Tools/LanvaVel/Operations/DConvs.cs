@@ -214,7 +214,7 @@ namespace C1.Tools.LanvaVel.Operations
                             return Application.Current.Resources["RepairButtonStyle"] as Style;
                     }
                     else if (Edition.InstallationStatus.InstallationState == InstallationStates.IsNotInstalled && Edition.IsChecked)
-                        return Application.Current.Resources["RepairButtonStyle"] as Style;
+                        return Application.Current.Resources["InstallButtonStyle"] as Style;
                 }
             }
             catch { }
