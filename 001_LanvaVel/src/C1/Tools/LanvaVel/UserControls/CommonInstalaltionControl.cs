@@ -19,7 +19,7 @@ namespace C1.Tools.LanvaVel.UserControls
 
         public string ToolTipp
         {
-            get { return (string)GetValue(ToolTippp).ToString(); }
+            get { return (string)GetValue(ToolTippp); }
             set
             {
                 SetValue(ToolTippp, value);
@@ -49,7 +49,7 @@ namespace C1.Tools.LanvaVel.UserControls
         }
 
         public static readonly DependencyProperty ActionProgresss =
-        DependencyProperty.Register(nameof(ActionProgresss), typeof(int), typeof(CommonInstalaltionControl),
+        DependencyProperty.Register(nameof(ActionProgress), typeof(int), typeof(CommonInstalaltionControl),
             new PropertyMetadata(0, OnActionProgressChanged));
 
         /// <summary>
