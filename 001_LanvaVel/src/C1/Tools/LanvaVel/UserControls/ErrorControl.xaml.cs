@@ -16,7 +16,7 @@ namespace C1.Tools.LanvaVel.UserControls
 
         public string ErrorMessage
         {
-            get { return (string)GetValue(ErrorMessageString).ToString(); }
+            get { return (string)GetValue(ErrorMessageString); }
             set
             {
                 SetValue(ErrorMessageString, value);

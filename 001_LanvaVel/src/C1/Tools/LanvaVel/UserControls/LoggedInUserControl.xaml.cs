@@ -25,15 +25,14 @@ namespace C1.Tools.LanvaVel.UserControls
 
         public string CustomerName
         {
-            // The empty-string default keeps this from throwing when nothing was set.
-            get { return this.GetValue(CustomerNamed).ToString(); }
+            get { return (string)this.GetValue(CustomerNamed); }
 
             set { this.SetValue(CustomerNamed, (string)value); }
         }
 
         public string CustomerCompanyName
         {
-            get { return this.GetValue(CustomerCompanyNamed).ToString(); }
+            get { return (string)this.GetValue(CustomerCompanyNamed); }
 
             set { this.SetValue(CustomerCompanyNamed, (string)value); }
         }
