@@ -172,8 +172,8 @@ namespace C1.Tools.LanvaVel.UserControls
         }
 
         /// <summary>
-        /// Values are read on the UI thread before the background task starts, because the task
-        /// must not touch bindings. The panel visibility, however, is read inside the task.
+        /// Values, the panel visibility among them, are read on the UI thread before the background
+        /// task starts, because the task must not touch bindings or controls.
         /// </summary>
         private void Button_Apply_Click(object sender, RoutedEventArgs e)
         {
@@ -185,12 +185,13 @@ namespace C1.Tools.LanvaVel.UserControls
             // Still the placeholder if nothing was chosen; its empty GUID makes the edition data
             // path point at the Composite folder.
             var pro = (SerialKeyType)serialBox.SelectedItem;
+            var isOldKey = oldKeyPanel.Visibility == System.Windows.Visibility.Visible;
 
             // Runs off the UI thread because the helper is waited on and the method then sleeps;
             // OperationEnded is raised from this worker thread.
             Task task = Task.Factory.StartNew(() =>
             {
-                if (oldKeyPanel.Visibility == System.Windows.Visibility.Visible)
+                if (isOldKey)
                 {
                     ControlOldPanel(key, name, comp);
                 }
@@ -254,6 +255,7 @@ namespace C1.Tools.LanvaVel.UserControls
                 aiProcess.StartInfo = sinfo;
                 aiProcess.Start();
                 aiProcess.WaitForExit();
+                aiProcess.Dispose();
 
                 // Gives the helper's file writes time to land before the write time is compared.
                 Thread.Sleep(2000);
@@ -319,6 +321,7 @@ namespace C1.Tools.LanvaVel.UserControls
                 aiProcess.StartInfo = sinfo;
                 aiProcess.Start();
                 aiProcess.WaitForExit();
+                aiProcess.Dispose();
 
                 Thread.Sleep(2000);
 
