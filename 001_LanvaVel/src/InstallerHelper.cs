@@ -391,7 +391,7 @@ internal class InstallerHelper
     {
         // The total must match the number of progress steps below. Otherwise the bar stops short
         // of 100 or goes past it.
-        Int32 total = 14;
+        Int32 total = 13;
         Int32 count = 1;
         UpdateProgressMessage(progress, total, count);
 
@@ -942,7 +942,7 @@ internal class InstallerHelper
                     {
                         FileName = path,
                         Arguments = ResourceStringTable.LookupString(7219),
-                        CreateNoWindow = Settings.Default.DisplayUnZip,
+                        CreateNoWindow = !Settings.Default.DisplayUnZip,
                         WindowStyle = Settings.Default.DisplayUnZip ? ProcessWindowStyle.Normal : ProcessWindowStyle.Hidden
                     };
 
@@ -960,6 +960,7 @@ internal class InstallerHelper
         foreach (Process p in CleanupprocessList)
         {
             p.WaitForExit();
+            p.Dispose();
         }
     }
 
@@ -1015,7 +1016,6 @@ internal class InstallerHelper
 
     internal static bool TryAcquireInstanceMutex(TimeSpan timeout)
     {
-        // The opened mutex is never disposed here, so its handle stays open until finalization.
         Mutex mutex = null;
         bool acquired = false;
 
@@ -1029,6 +1029,7 @@ internal class InstallerHelper
             // Only a mutex this call actually obtained is released. The method only tests
             // availability and never keeps ownership.
             if (mutex != null && acquired) { mutex.ReleaseMutex(); }
+            mutex?.Dispose();
         }
         return acquired;
     }
