@@ -12,9 +12,8 @@ namespace C1.Tools.LanvaVel.UserControls
     {
         #region Dependency Properties
         /// <summary>
-        /// The default collection is created once and shared by every AppsContainer. Adding to
-        /// C1Apps without first assigning a new collection changes the list shown by every
-        /// container that has not had C1Apps set.
+        /// The default collection is created once and shared, so the constructor gives each
+        /// container a collection of its own.
         /// </summary>
         public static readonly DependencyProperty ActionableC1Apps = DependencyProperty.Register(
     "C1Apps", typeof(ObservableCollection<C1App>), typeof(AppsContainer), new PropertyMetadata(
@@ -34,6 +33,7 @@ namespace C1.Tools.LanvaVel.UserControls
         public AppsContainer()
         {
             InitializeComponent();
+            C1Apps = new ObservableCollection<C1App>();
         }
     }
 }

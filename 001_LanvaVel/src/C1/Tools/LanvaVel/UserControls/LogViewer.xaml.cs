@@ -12,8 +12,8 @@ namespace C1.Tools.LanvaVel.UserControls
     public partial class LogViewerControl : UserControl
     {
         /// <summary>
-        /// This default collection is created once and shared by every instance that never sets
-        /// OperationLogs.
+        /// This default collection is created once and shared, so the constructor gives each
+        /// instance a collection of its own.
         /// </summary>
         public static readonly DependencyProperty OperationLogProperty = DependencyProperty.Register(
             nameof(OperationLogs), typeof(ObservableCollection<Log>), typeof(LogViewerControl),
@@ -22,6 +22,7 @@ namespace C1.Tools.LanvaVel.UserControls
         public LogViewerControl()
         {
             InitializeComponent();
+            OperationLogs = new ObservableCollection<Log>();
         }
 
         public event EventHandler ButtonClicked;
