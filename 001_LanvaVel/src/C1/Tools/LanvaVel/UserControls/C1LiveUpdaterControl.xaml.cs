@@ -117,7 +117,7 @@ namespace C1.Tools.LanvaVel.UserControls
 		{
 			try
 			{
-				IsError = IsSuccess = false;
+				IsError = IsSuccess = IsAborted = false;
 				ActionProgress = 0;
 				DisplayAbort = true;
 				// A fresh downloader per run, so a cancel flag left set by an earlier abort does
@@ -168,6 +168,7 @@ namespace C1.Tools.LanvaVel.UserControls
 			// The flag is set before Stop, so the downloader can tell a user cancel from a
 			// failure.
 			this.downloader.DownloadCancelled = true;
+			IsAborted = true;
 
 			this.downloader.Stop();
 
