@@ -261,7 +261,8 @@ namespace C1.Tools.LanvaVel.UserControls
         private void OKButton_Click(object sender, RoutedEventArgs e)
         {
             // All three folder writes always run, even when an earlier one fails, so every bad
-            // path gets its own error text in a single click.
+            // path gets its own error text in a single click; the texts of the last click go first.
+            ErrorSamplesFolder = ErrorAssemblyFolder = ErrorDownloadFolder = string.Empty;
             if (!ProductRegistry.SetDocumentsInstallPath(SamplesFolder, out lastErrorMessage))
             {
                 ErrorSamplesFolder = lastErrorMessage;
