@@ -102,11 +102,11 @@ namespace C1.WPF.Tile
         {
             base.OnApplyTemplate();
             // _root is assigned in the base OnApplyTemplate, which must run first; a template
-            // without LayoutRoot makes _root null here.
-            _contentChangeAnimationToLeft = _root.TryFindResource(ContentChangeAnimationLeft) as Storyboard;
-            _contentChangeAnimationToUp = _root.TryFindResource(ContentChangeAnimationUp) as Storyboard;
-            _contentChangeAnimationToDown = _root.TryFindResource(ContentChangeAnimationDown) as Storyboard;
-            _contentChangeAnimationToRight = _root.TryFindResource(ContentChangeAnimationRight) as Storyboard;
+            // without LayoutRoot makes _root null here and leaves the storyboards unset.
+            _contentChangeAnimationToLeft = _root?.TryFindResource(ContentChangeAnimationLeft) as Storyboard;
+            _contentChangeAnimationToUp = _root?.TryFindResource(ContentChangeAnimationUp) as Storyboard;
+            _contentChangeAnimationToDown = _root?.TryFindResource(ContentChangeAnimationDown) as Storyboard;
+            _contentChangeAnimationToRight = _root?.TryFindResource(ContentChangeAnimationRight) as Storyboard;
             // The pool is rebuilt after the storyboards are found, since a SlideDirection change
             // before the template is applied had nothing to add.
             OnSlideDirectionPropertyChanged();

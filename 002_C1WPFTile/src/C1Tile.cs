@@ -141,8 +141,10 @@ namespace C1.WPF.Tile
         /// <param name="newValue">The new value of the ContentSource property.</param>
         private void OnContentSourceChanged(object oldValue, object newValue)
         {
-            // Setting null leaves the current enumerator and content in place, so the tile keeps
-            // cycling the previous collection.
+            // The previous collection's enumerator and prefetched item are dropped; after null the
+            // tile keeps its current content and no longer cycles.
+            _contentSourceTemp = null;
+            _contentTemp = null;
             if (newValue != null)
             {
                 _contentSourceTemp = ((IEnumerable)newValue).GetEnumerator();
@@ -158,13 +160,13 @@ namespace C1.WPF.Tile
         private object _contentTemp;
         private object GetNextContent()
         {
-            // At the end the enumerator is reset and the first item is taken, so the items repeat
-            // in a loop; an empty collection returns null.
+            // At the end the collection is enumerated again and the first item is taken, so the
+            // items repeat in a loop; an empty collection returns null.
             if (!_contentSourceTemp.MoveNext())
             {
-                // Reset may throw for enumerators that do not support it, such as those produced
-                // by iterators.
-                _contentSourceTemp.Reset();
+                // A new enumerator rather than Reset, which enumerators produced by iterators do
+                // not support.
+                _contentSourceTemp = ContentSource.GetEnumerator();
                 if (!_contentSourceTemp.MoveNext())
                 {
                     _contentTemp = null;
@@ -227,17 +229,17 @@ namespace C1.WPF.Tile
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
+            // The pool holds only the storyboards of the template applied last.
+            _contentChangeAnimations.Clear();
             _root = GetTemplateChild(LayoutRootName) as FrameworkElement;
             if (_root != null)
             {
-                // Resource keys are cast to string; a non-string key throws here.
+                // Only string resource keys can name a storyboard; keys such as a Type are skipped.
                 foreach (var key in _root.Resources.Keys)
                 {
-                    if (((string)key).StartsWith(ContentChangeAnimation))
+                    if (key is string && ((string)key).StartsWith(ContentChangeAnimation))
                     {
                         Storyboard sb = _root.Resources[key] as Storyboard;
-                        // Storyboards are appended, so each application of the template adds its
-                        // storyboards to those already in the pool.
                         if (sb != null) _contentChangeAnimations.Add(sb);
                     }
                 }
@@ -316,9 +318,8 @@ namespace C1.WPF.Tile
                 Storyboard anim = _contentChangeAnimations[index];
                 if (anim != null)
                 {
-                    // Makes a fresh clock each time, so this checks that new clock rather than any
-                    // running instance of the storyboard.
-                    if (anim.CreateClock().CurrentState==ClockState.Active)
+                    // Checks the clock that Begin made for this storyboard.
+                    if (anim.GetCurrentState()==ClockState.Active)
                     {
                         // SkipToFill ends a running animation at its final values before it starts
                         // again.
