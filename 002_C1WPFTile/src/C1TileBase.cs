@@ -192,6 +192,11 @@ namespace C1.WPF.Tile
         bool _isEnabledCore = true;
 
         /// <summary>
+        /// True while a refusing command holds IsEnabled at false.
+        /// </summary>
+        bool _isCommandDisabled;
+
+        /// <summary>
         /// Initializes a new instance of the 'TileBase' class.
         /// </summary>
         public C1TileBase()
@@ -241,8 +246,9 @@ namespace C1.WPF.Tile
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
-            // Captures the enabled value set in markup before any command state has been applied.
-            _isEnabledCore = IsEnabled;
+            // Captures the enabled value set in markup, unless a refusing command has already
+            // forced it false.
+            if (!_isCommandDisabled) _isEnabledCore = IsEnabled;
         }
 
         /// <summary>
@@ -296,13 +302,15 @@ namespace C1.WPF.Tile
                 {
                     // Restores the value saved when the command last refused, so an explicitly
                     // disabled tile does not become enabled here.
+                    _isCommandDisabled = false;
                     IsEnabled = _isEnabledCore;
                 }
                 else
                 {
-                    // Saves the current value before forcing false; if CanExecute is false twice
-                    // in a row the saved value is already false and stays false.
-                    _isEnabledCore = IsEnabled;
+                    // Saves the current value before forcing false; a second refusal in a row keeps
+                    // the value saved by the first.
+                    if (!_isCommandDisabled) _isEnabledCore = IsEnabled;
+                    _isCommandDisabled = true;
                     IsEnabled = false;
                 }
             }
