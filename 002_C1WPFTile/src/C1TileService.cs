@@ -321,6 +321,8 @@ namespace C1.WPF.Tile
             for (int i = _surfaceTiles.Count - 1; i >= 0 ; i--)
             {
                 var tile = _surfaceTiles[i].Target as C1TileBase;
+                // A tile collected without being unregistered is dropped.
+                if (tile == null) { _surfaceTiles.RemoveAt(i); continue; }
                 tile._ticks--;
                 if(tile._ticks == 0) {
                     _tiles.Add(_surfaceTiles[i]);
@@ -338,6 +340,7 @@ namespace C1.WPF.Tile
                 {
                     int currentIndex = _random.Next(_tiles.Count);
                     var tile = _tiles[currentIndex].Target as C1TileBase;
+                    if (tile == null) { _tiles.RemoveAt(currentIndex); continue; }
                     tile.UpdateTile();
                     // An animated tile rests for two ticks in _surfaceTiles before it can be
                     // picked again.
