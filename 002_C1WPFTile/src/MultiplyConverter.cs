@@ -57,9 +57,9 @@ namespace C1.WPF.Tile
                 }
                 if (value is double)
                 {
-                    // A NaN double becomes boxed int 0, not double 0.
+                    // A NaN double becomes double 0.
                     if (double.IsNaN((double)value))
-                        return 0;
+                        return 0d;
                     return (double)value *
                         double.Parse(parameter.ToString(), CultureInfo.InvariantCulture);
                 }
